@@ -138,6 +138,38 @@ public class Board : MonoBehaviour
             RegisterTile(tile);
         }
     }
+
+    // Lays one tile on the terrain in each cell of WorldLimits; run it before play
+    [ContextMenu("Lay Tiles")]
+    public void LayTiles()
+    {
+        Collect();
+
+        Bounds limits = WorldLimits.bounds;
+        for (int y = 0; y < _length; ++y)
+        {
+            for (int x = 0; x < _width; ++x)
+            {
+                Ray down = new Ray(new Vector3(limits.min.x + (x + 0.5f) * UnitSize, MaxHeight, limits.min.z + (y + 0.5f) * UnitSize), Vector3.down);
+                RaycastHit hit;
+                if (!Physics.Raycast(down, out hit, Mathf.Infinity, TerrainMask))
+                {
+                    continue;
+                }
+
+                GameObject tileObject = (GameObject)Instantiate(tilePrefab, hit.point + hit.normal * NormalOffestScale, Quaternion.identity);
+                tileObject.transform.parent = TileParent;
+
+                Tile tile = tileObject.GetComponent<Tile>();
+                tile.Init(new Vector2(x, y), texturePool.GetMaterial(GetTerrainTexture(hit.point)));
+
+                // Too steep to walk, or something stands in the way
+                tile.Locked = hit.normal.y < SlopeLimit || Physics.Raycast(down, out hit, Mathf.Infinity, BlockerMask);
+
+                RegisterTile(tile);
+            }
+        }
+    }
     
     public void RegisterTile(Tile tile)
     {
@@ -583,22 +615,22 @@ public class Board : MonoBehaviour
             {
                 if (forward.z < 0.0f)
                 {
-                    return NeighborDirection.SouthEast;
+                    return NeighborDirection.SouthWest;
                 }
                 else
                 {
-                    return NeighborDirection.NorthEast;
+                    return NeighborDirection.NorthWest;
                 }             
             }
             else
             {
                 if (forward.z < 0.0f)
                 {
-                    return NeighborDirection.SouthWest;
+                    return NeighborDirection.SouthEast;
                 }
                 else
                 {
-                    return NeighborDirection.NorthWest;
+                    return NeighborDirection.NorthEast;
                 }             
             }
 

@@ -21,7 +21,7 @@ public class PickUpItem : MonoBehaviour, IItem
   {
     if ( _currentTile != null )
     {
-      _currentTile.Occupier = null;
+      _currentTile.Item = null;
     }
     if ( tile != null )
     {

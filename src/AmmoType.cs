@@ -1,0 +1,5 @@
+public enum AmmoType
+{
+    None,
+    Bullet
+}

@@ -1,0 +1,5 @@
+public enum UserOption
+{
+    Move,
+    Attack
+}
