@@ -87,7 +87,8 @@ public class Level
         Manager.EndGameMenu.TitleStyle = new GUIStyle();
     }
 
-    // Level 0: a steep hill in the north-east with a rock before it, two players, a weapon, food and three zombies
+    // Level 0: a steep hill in the north-east with a rock before it, two players, a weapon near each
+    // (zombies notice only the one who shoots), food and three zombies
     public static Level Build0()
     {
         float[,] heights = new float[Size + 1, Size + 1];
@@ -104,6 +105,7 @@ public class Level
         level.AddPlayer("Alice", 2, 2);
         level.AddPlayer("Bob", 3, 1);
         level.AddWeapon(2, 4);
+        level.AddWeapon(4, 0);
         level.AddFood(5, 2, 5f);
         level.AddZombie(6, 5);
         level.AddZombie(3, 9);

@@ -125,6 +125,7 @@ public static class Program
             Console.WriteLine("  " + piece.name + " " + Math.Max(piece.Health, 0) + "/" + piece.MaxHealth
                               + (tile != null ? " at " + tile.Coordinate.x + "," + tile.Coordinate.y : " dead"));
         }
+        Console.WriteLine("  the camera follows " + _level.Manager.FollowCamera.Target.name);
         foreach (var drawn in GUI.Drawn)
         {
             Console.WriteLine("  GUI \"" + drawn.Value + "\" at " + drawn.Key);
