@@ -19,6 +19,7 @@ public class PlayerTurnTests
         Assert.Same(weapon, alice.CurrentWeapon);
         Assert.Null(Scene.Tile(2, 4).Item);
         Assert.Null(weapon.GetCurrentTile());
+        Assert.Equal(alice.transform.position, level.Manager.PlayersMidPoint.position);
 
         Program.ClickTile(3, 5);
         Program.Run(3f);

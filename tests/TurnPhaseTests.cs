@@ -47,4 +47,17 @@ public class TurnPhaseTests
         Program.Click(new Vector3(640f, 360f, 0f));
         Assert.Equal(new[] { 0 }, loaded);
     }
+
+    [Fact]
+    public void ALevelStartedAfreshLeavesNoOldTimerRunning()
+    {
+        int elapsed = 0;
+        GameTimer timer = new GameTimer { Interval = 0.1f };
+        timer.OnElapsedEvent += () => ++elapsed;
+        timer.Start();
+
+        Scene.Begin(Scene.Flat());
+        Program.Run(1f);
+        Assert.Equal(0, elapsed);
+    }
 }

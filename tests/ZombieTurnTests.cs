@@ -34,16 +34,18 @@ public class ZombieTurnTests
         Level level = Scene.Flat();
         PlayerPiece alice = level.AddPlayer("Alice", 2, 2);
         EnemyPiece zombie = level.AddZombie(4, 2);
+        zombie.Speed = 4f;
         zombie.GetComponent<ZombieTurn>().WeaponAttack.Accuracy = 100f;
         zombie.Target = alice;
         Scene.Begin(level);
 
-        Program.ClickTile(2, 3);
+        // Alice steps away first; the zombie goes where she went
+        Program.ClickTile(1, 2);
         Program.Run(12f);
 
         Assert.Same(alice, zombie.Target);
         Assert.Equal(8, alice.Health);
-        Assert.InRange((zombie.Position - alice.Position).magnitude, 1f, 1.5f);
+        Assert.Same(zombie, Scene.Tile(2, 2).Occupier);
     }
 
     [Fact]
