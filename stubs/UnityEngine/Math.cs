@@ -49,7 +49,6 @@ public struct Vector3
     public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
     public static Vector3 Cross(Vector3 a, Vector3 b) => new(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
     public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp(t, 0, 1);
-    public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
 
     public override bool Equals(object o) => o is Vector3 v && x == v.x && y == v.y && z == v.z;
     public override int GetHashCode() => HashCode.Combine(x, y, z);
@@ -118,12 +117,10 @@ public static class Mathf
     public static float Min(float a, float b) => Math.Min(a, b);
     public static int Min(int a, int b) => Math.Min(a, b);
     public static float Max(float a, float b) => Math.Max(a, b);
-    public static int Max(int a, int b) => Math.Max(a, b);
     public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
     public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp(t, 0, 1);
     public static int FloorToInt(float f) => (int)MathF.Floor(f);
     public static int CeilToInt(float f) => (int)MathF.Ceiling(f);
-    public static int RoundToInt(float f) => (int)MathF.Round(f);
 }
 
 public struct Color
@@ -138,7 +135,6 @@ public struct Color
     public static Color red => new(1, 0, 0);
     public static Color green => new(0, 1, 0);
     public static Color blue => new(0, 0, 1);
-    public static Color black => new(0, 0, 0);
 
     public override string ToString() => FormattableString.Invariant($"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})");
 }

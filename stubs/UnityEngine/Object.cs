@@ -77,8 +77,6 @@ public class GameObject : Object
 {
     internal List<Component> _components = new();
 
-    public GameObject() : this("New Game Object") { }
-
     public GameObject(string name)
     {
         this.name = name;
