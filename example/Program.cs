@@ -1,6 +1,7 @@
 // Does Unity's part for level 0 and no more: builds the level, drives the frames at a fixed step and feeds the
 // mouse from typed commands, one a line: `tile X Y`, `click X Y`, `drag DX DY`, `wait S`.
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -20,14 +21,13 @@ public static class Program
         for (string line = Console.ReadLine(); line != null; line = Console.ReadLine())
         {
             string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            if (words.Length != 3)
+            if (words.Length != 3 || !float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float a)
+                || !float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float b))
             {
                 continue;
             }
             Console.WriteLine("> " + line);
 
-            float a = float.Parse(words[1]);
-            float b = float.Parse(words[2]);
             switch (words[0])
             {
                 case "tile": ClickTile((int)a, (int)b); break;

@@ -112,7 +112,12 @@ public class Board : MonoBehaviour
         Tile[] tiles = TileParent.GetComponentsInChildren<Tile>();
         foreach (Tile tile in tiles)
         {
-            Destroy(tile);
+            Destroy(tile.gameObject);
+        }
+
+        if (_tiles == null)
+        {
+            return;
         }
 
         foreach (Tile tile in _tiles)
@@ -139,7 +144,7 @@ public class Board : MonoBehaviour
         }
     }
 
-    // Lays one tile on the terrain in each cell of WorldLimits; run it before play
+    // Lays one tile on the terrain in each cell of WorldLimits that has none; run it before play
     [ContextMenu("Lay Tiles")]
     public void LayTiles()
     {
@@ -150,6 +155,11 @@ public class Board : MonoBehaviour
         {
             for (int x = 0; x < _width; ++x)
             {
+                if (GetTile(x, y) != null)
+                {
+                    continue;
+                }
+
                 Ray down = new Ray(new Vector3(limits.min.x + (x + 0.5f) * UnitSize, MaxHeight, limits.min.z + (y + 0.5f) * UnitSize), Vector3.down);
                 RaycastHit hit;
                 if (!Physics.Raycast(down, out hit, Mathf.Infinity, TerrainMask))
@@ -301,15 +311,15 @@ public class Board : MonoBehaviour
         T result = null;
         
         bool bFound = false;
-        int iStartYIndex = Mathf.FloorToInt(-range / 2 + start.Coordinate.y);
-        int iEndYIndex = Mathf.CeilToInt(range / 2 + start.Coordinate.y);
+        int iStartYIndex = Mathf.FloorToInt(-range + start.Coordinate.y);
+        int iEndYIndex = Mathf.CeilToInt(range + start.Coordinate.y);
 
-        int iStartXIndex = Mathf.FloorToInt(-range / 2 + start.Coordinate.x);
-        int iEndXIndex = Mathf.CeilToInt(range / 2 + start.Coordinate.x);
+        int iStartXIndex = Mathf.FloorToInt(-range + start.Coordinate.x);
+        int iEndXIndex = Mathf.CeilToInt(range + start.Coordinate.x);
 
-        for (int y = iStartYIndex; y < iEndYIndex; ++y)
+        for (int y = iStartYIndex; y <= iEndYIndex; ++y)
         {
-            for (int x = iStartXIndex; x < iEndXIndex; ++x)
+            for (int x = iStartXIndex; x <= iEndXIndex; ++x)
             {
                 Tile tile = GetTile(x, y);
 
@@ -371,6 +381,10 @@ public class Board : MonoBehaviour
     public TileNode GetPath(Tile start, float range, Tile target, List<TileNode> floodTiles = null, bool FourWayEnd = false)
     {
         List<TileNode> path = Environment.Instance.board.GetFloodFill(start, range, ExcludeOccupied, FourWayEnd);
+        if (floodTiles != null)
+        {
+            floodTiles.AddRange(path);
+        }
 
         foreach (TileNode node in path)
         {
@@ -473,6 +487,7 @@ public class Board : MonoBehaviour
                     if (neighborNode.PreviousTile != null && neighborNode.PreviousTile.Depth > current.Depth)
                     {
                         neighborNode.PreviousTile = current;
+                        neighborNode.Depth = isDiagonal ? current.Depth + diagonalDistance : current.Depth + 1.0f;
                     }
                     continue;                   
                 }

@@ -59,6 +59,10 @@ public class CharacterPiece : MonoBehaviour, IAttacker, IDefender, IPiece
       {
         Debug.LogError ( "Attempting to place an object on a tile that's already occupied" );
         transform.localScale *= 10f;
+        if ( _currentTile != null )
+        {
+          _currentTile.Occupier = this;
+        }
         return;
       }
       tile.Occupier = this;

@@ -240,7 +240,7 @@ public class RadialWaveHighlightSet : HighlightSet
 
     foreach ( Tile t in _collectionTiles )
     {
-      float mag = (t.transform.position - _center).sqrMagnitude;
+      float mag = (t.transform.position - _center).magnitude;
 
       if ( mag >= inner && mag <= outer )
       {

@@ -29,6 +29,10 @@ public class PickUpItem : MonoBehaviour, IItem
       {
         Debug.LogError ( "Attempting to place an object on a tile that's already occupied" );
         transform.localScale *= 10f;
+        if ( _currentTile != null )
+        {
+          _currentTile.Item = this;
+        }
         return;
       }
       tile.Item = this;

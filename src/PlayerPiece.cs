@@ -39,6 +39,10 @@ public class PlayerPiece : CharacterPiece
 
   public override void AttackHit(AttackData data)
   {
+    if ( _currentWeapon == null )
+    {
+      return;
+    }
     HashSet<Tile> set = Environment.Instance.board.GetBlastFill ( GetCurrentTile (), _currentWeapon.Attacks[0].StrikeRange,
                                                                    Board.IncludeAll );
     UIManager.Instance.highlightMan.Add ( new RadialWaveHighlightSet ( HighlightPriority.Detection, transform.position, set, DetectColor ) );

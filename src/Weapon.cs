@@ -25,6 +25,10 @@ public class Weapon : MonoBehaviour, IItem, IPiece
             {
                 transform.localScale *= 5.0f;
                 Debug.LogError("Attempting to place an item on a tile that's already occupied.");
+                if (_currentTile != null)
+                {
+                    _currentTile.Item = this;
+                }
                 return;
             }
 

@@ -20,6 +20,7 @@ public class BattleTests
         battle.OnFinishEvent += () => ++finished;
 
         IDefender[] defenders = { alice };
+        battle.AddAttack(new AttackData("Shove", 0, 100f, alice, new IDefender[] { zombie }, Vector3.forward, null));  // no weapon in hand
         battle.AddAttack(new AttackData("Bite", 4, 100f, zombie, defenders, Vector3.back, null));
         battle.AddAttack(new AttackData("Bite", 4, 0f, zombie, defenders, Vector3.back, null));
         battle.AddAttack(new AttackData("Bite", 9, 100f, zombie, defenders, Vector3.back, null));
@@ -28,7 +29,7 @@ public class BattleTests
         Program.Run(20f);
 
         Assert.Equal(1, finished);
-        Assert.Equal(3, attacks.Count);  // the dead make no attack
+        Assert.Equal(4, attacks.Count);  // the dead make no attack
         Assert.Equal(-3, alice.Health);
         Assert.False(alice.IsAlive());
         Assert.Null(Scene.Tile(2, 2).Occupier);

@@ -28,6 +28,10 @@ public class BoardTests
         fresh.BaseTerrain = board.BaseTerrain;
         fresh.Collect();
         Assert.All(board.TileParent.GetComponentsInChildren<Tile>(), t => Assert.Same(t, fresh.GetTile(t.Coordinate.x, t.Coordinate.y)));
+
+        fresh.Clear();
+        fresh.Clear();
+        Assert.False(flat.gameObject);
     }
 
     [Fact]
@@ -35,6 +39,7 @@ public class BoardTests
     {
         Level level = Scene.Flat();
         level.AddRock(3, 2);
+        EnemyPiece zombie = level.AddZombie(2, 6);
         Scene.Begin(level);
         Board board = level.Board;
 
@@ -44,6 +49,7 @@ public class BoardTests
         Assert.Equal("2,2 2,3 3,3 4,3 4,2", string.Join(" ", end.FlattenPath().Select(t => t.Coordinate.x + "," + t.Coordinate.y)));
         Assert.Equal(3, end.GetPathOfDistance(2.5f).Count);
         Assert.Null(board.GetPath(Scene.Tile(2, 2), 3f, Scene.Tile(4, 2)));
+        Assert.Same(zombie, board.FindClosest<EnemyPiece>(Scene.Tile(2, 2), 4f, null));
     }
 
     [Fact]

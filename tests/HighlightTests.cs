@@ -48,7 +48,7 @@ public class HighlightTests
         highlights.Add(new FadeHighlightSet(HighlightPriority.Detection, new[] { Scene.Tile(10, 10) }, Color.white, 2f));
         // Radial wave: a ring spreading from the centre
         highlights.Add(new RadialWaveHighlightSet(HighlightPriority.Detection, Scene.Tile(5, 8).transform.position,
-                                                  new[] { Scene.Tile(5, 8), Scene.Tile(5, 11) }, Color.white, 8f, 30f));
+                                                  new[] { Scene.Tile(5, 8), Scene.Tile(5, 11) }, Color.white, 2f, 7f));
         Host.Step(Program.FrameTime);
 
         Assert.Equal(Color.green, Shown(Scene.Tile(2, 1)));
