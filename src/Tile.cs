@@ -25,18 +25,18 @@ public class Tile : MonoBehaviour
     // Use this for initialization
     public void Start () 
     {
-        HighlightBody.renderer.enabled = false;
+        HighlightBody.enabled = false;
 	}
 
     public void Highlight(Color color)
     {
-        HighlightBody.renderer.enabled = true;
+        HighlightBody.enabled = true;
         HighlightBody.material.color = color;
     }
 
     public void Deselect()
     {
-        HighlightBody.renderer.enabled = false;
+        HighlightBody.enabled = false;
         HighlightBody.material.color = Color.clear;
     }
 }

@@ -126,7 +126,6 @@ public class Component : Object
 
     public GameObject gameObject => _gameObject;
     public Transform transform => _gameObject.transform;
-    public Renderer renderer => GetComponent<Renderer>();
     public override string name { get => _gameObject.name; set => _gameObject.name = value; }
 
     public T GetComponent<T>() where T : class => _gameObject.GetComponent<T>();
