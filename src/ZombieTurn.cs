@@ -50,7 +50,7 @@ public class ZombieTurn :  Turn
       return;
     }
     else if ( _targetSite != null && ZombiePiece.GetCurrentTile () != _targetSite &&
-              IsInRange ( ( _targetSite.transform.position ) ) )
+              IsInRange ( _targetSite.transform.position ) )
     {
       TileNode endNode = Environment.Instance.board.GetPath ( ZombiePiece.GetCurrentTile (), FollowRange, _targetSite, null );
       if ( endNode != null )
@@ -58,7 +58,7 @@ public class ZombieTurn :  Turn
         List<Tile> tiles = endNode.GetPathOfDistance ( ZombiePiece.Speed );
         if ( tiles != null )
         {
-          MoveAction action = new MoveAction ( ActionPriority.Enemy, ZombiePiece, tiles, 1, 2.5f );
+          MoveAction action = new MoveAction ( ActionPriority.Enemy, ZombiePiece, tiles, 1, MoveAction.TileSpeed );
           action.OnTileMoveEvent += OnTileMove;
 
           actions = new IAction[] { action };
@@ -75,7 +75,7 @@ public class ZombieTurn :  Turn
       int i = Random.Range ( -1, 4 );
       if ( i < 2 )
       {
-        NeighborDirection facing = (NeighborDirection)(Board.GetFacing ( transform.forward ));
+        NeighborDirection facing = Board.GetFacing ( transform.forward );
         Tile t = null;
         if ( i == 0 )
         {
@@ -94,7 +94,7 @@ public class ZombieTurn :  Turn
 
         if ( t != null )
         {
-          MoveAction action = new MoveAction ( ActionPriority.Enemy, ZombiePiece, t, 2.5f );
+          MoveAction action = new MoveAction ( ActionPriority.Enemy, ZombiePiece, t, MoveAction.TileSpeed );
           action.OnTileMoveEvent += OnTileMove;
 
           actions = new IAction[] { action };
@@ -137,7 +137,7 @@ public class ZombieTurn :  Turn
     }
   }
 
-  private void OnTileMove(CharacterPiece piece = null, int Gate = 0)
+  private void OnTileMove(CharacterPiece piece = null, int tileIndex = 0)
   {
     UIManager.Instance.highlightMan.Add ( new OneTileHighlightSet ( HighlightPriority.EnemyOptions, ZombiePiece.GetCurrentTile (), ZombiePiece.HighlightColor ) );
   }
