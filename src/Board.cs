@@ -451,9 +451,7 @@ public class Board : MonoBehaviour
                     continue;
                 }
 
-                bool filterCheck = validCheck(neighbor);
-
-                if (!filterCheck)
+                if (!validCheck(neighbor))
                 {
                     continue;
                 }
